@@ -7,9 +7,7 @@ using System.Text;
 
 using Android.Views;
 using Android.Views.InputMethods;
-using App1;
 using ShareNameSpace;
-using Hokm;
 using Android.Media;
 using Android.Content;
 

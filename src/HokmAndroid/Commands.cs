@@ -63,7 +63,7 @@ namespace HokmAndroid
             Network.SendCommand(ShareNameSpace.ClientCommand.LeaveRoom);
             Hokm.IAmHost = false;
             Hokm.IsWatching = false;
-            UI.actLoginActivity.SetContentView(Resource.Layout.Main);
+            UI.actLoginActivity.SetContentView(Resource.Layout.RoomList);
         }
 
         public static void AskProfile(string username)

@@ -54,7 +54,7 @@ namespace HokmAndroid
                 e.PutString("username", Hokm.UserName);
                 e.Commit();
 
-                UI.actLoginActivity.SetContentView(Resource.Layout.Main);
+                UI.actLoginActivity.SetContentView(Resource.Layout.RoomList);
                 Commands.AskFriendsList();
             RewardedAdClass.LoadIfIsNeeded();
         
@@ -63,6 +63,7 @@ namespace HokmAndroid
         public static void OfflineMessage(ArrayList l)
         {
             var ms = l[0] as string[][];
+            Hokm.OfflineMessages.ClearItems();
             for (var i = 0; i < ms.Length; i++)
                 Hokm.OfflineMessages.AddItem(new OfflineMessage(ms[i][0], ms[i][1], ShareNameSpace.HokmDateTime.ToPersianDate(ShareNameSpace.HokmDateTime.ToDateTime(ms[i][2]))));
             var f = new Intent(UI.actLoginActivity, typeof(OfflineMessagesActivity));
@@ -93,7 +94,7 @@ namespace HokmAndroid
                           .Build();
 
             UI.ShowNotification(13, notification);
-            MediaPlayer.Create(UI.activeActivity, RingtoneManager.GetDefaultUri(RingtoneType.Notification)).Start();
+            MediaPlayer.Create((Context)UI.activeActivity, RingtoneManager.GetDefaultUri(RingtoneType.Notification)).Start();
         }
 
         public static void LoginFailed(ArrayList pars)
@@ -170,7 +171,7 @@ namespace HokmAndroid
 internal static void JoinToRoom(ArrayList l)
 		{
              
-                  UI.actLoginActivity.SetContentView(Resource.Layout._1RoomForm);
+                  UI.actLoginActivity.SetContentView(Resource.Layout.RoomStartGame);
                   Hokm.ClientRoom=((ShareNameSpace.ShareRoom)l[0]);
                 Hokm.IsWatching = false;
 			
@@ -206,7 +207,7 @@ internal static void KickFromRoom(ArrayList l)
 			
                   UI.ShowAlertDialog("شما توسط میزبان از اتاق اخراج شدید");
                   
-			UI.actLoginActivity.SetContentView(Resource.Layout.Main);
+			UI.actLoginActivity.SetContentView(Resource.Layout.RoomList);
 		}
 internal static void Cards5(ArrayList l)
         {
@@ -216,7 +217,7 @@ internal static void Cards5(ArrayList l)
         internal static void RoomScores(ArrayList l)
         {
             Hokm.RoomScores = l;
-            if (Hokm.CurrentLayout == Resource.Layout._1Main)
+            if (Hokm.CurrentLayout == Resource.Layout.GameStarted)
             {
                 if (Hokm.MyTurn % 2 == 0)
                     UI.actLoginActivity.lblRoomScores.Text = string.Format("امتیاز ما: {0}/{1} امتیاز حریف: {2}/{3}", l[1], l[0], l[3], l[2]);
@@ -306,7 +307,7 @@ internal static void Cards5(ArrayList l)
         internal static void StartGame(ArrayList l)
         {
             Hokm.roomChatAdapter.ClearItems();
-            UI.actLoginActivity.SetContentView(Resource.Layout._1Main);
+            UI.actLoginActivity.SetContentView(Resource.Layout.GameStarted);
             if (Hokm._ClientRoom != null)
                 Hokm.ClientRoom = Hokm._ClientRoom;
 
@@ -328,7 +329,7 @@ internal static void Cards5(ArrayList l)
                     {
                         int nesbi = Hokm.TurnNesbi(i);
                         Hokm.HakemIndex = i;
-                        if (Hokm.CurrentLayout != Resource.Layout._1Main)
+                        if (Hokm.CurrentLayout != Resource.Layout.GameStarted)
                             return;
                         Hokm.Log = HakemName + " Nesbi:" + nesbi.ToString();
                         switch (nesbi)
@@ -371,7 +372,7 @@ internal static void Cards5(ArrayList l)
             Hokm.Score += (int)l[0];
             var message = (string)l[1];
             int currentLevel = ShareNameSpace.ShareFunctions.GetLevelByScore(Hokm.Score);
-            UI.actLoginActivity.SetContentView(Resource.Layout._1RoomForm);
+            UI.actLoginActivity.SetContentView(Resource.Layout.RoomStartGame);
             UI.ShowAlertDialog("امتیاز", string.Format("امتیاز شما: {0}" + Environment.NewLine + "امتیاز لازم تا سطح بعدی: {1}" + Environment.NewLine + "{2}", Hokm.Score, ShareNameSpace.ShareFunctions.GetScoreForTheLevel(currentLevel + 1) - Hokm.Score, message));
 
 
@@ -417,7 +418,7 @@ internal static void Cards5(ArrayList l)
         internal static void Hokmm(ArrayList l)
         {
             if ((string)l[0] == "") return;
-            if (Hokm.CurrentLayout == Resource.Layout._1Main)
+            if (Hokm.CurrentLayout == Resource.Layout.GameStarted)
                 UI.actLoginActivity.imgHokm.SetImageResource(Login.GetResourceIdByResourceName((string)l[0]));
             Hokm.Hokmm = (string)l[0];
         }
@@ -472,9 +473,9 @@ internal static void Cards5(ArrayList l)
             Hokm.ClientRoom = (ShareNameSpace.ShareRoom)l[1];
             Hokm.MyCards = null;
             if ((byte)l[0] == 0)
-                UI.actLoginActivity.SetContentView(Resource.Layout._1RoomForm);
+                UI.actLoginActivity.SetContentView(Resource.Layout.RoomStartGame);
             else
-                UI.actLoginActivity.SetContentView(Resource.Layout._1Main);
+                UI.actLoginActivity.SetContentView(Resource.Layout.GameStarted);
             if (UI.activeActivity.Code != UI.actLoginActivity.Code)
                 ((Activity)UI.activeActivity).Finish();
         }

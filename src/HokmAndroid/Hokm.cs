@@ -44,7 +44,7 @@ namespace HokmAndroid
 
         public static ShareNameSpace.ShareRoom _ClientRoom = null;
 
-        public static int CurrentLayout = Resource.Layout.main;
+        public static int CurrentLayout = Resource.Layout.Login;
         public static RoomListAdapter roomListAdapter;
         public static ChatListAdapter roomChatAdapter;
         public static ChatListAdapter chatBoxAdapter;
@@ -104,7 +104,7 @@ namespace HokmAndroid
                         break;
                     }
                 _ClientRoom = value;
-                if (Hokm.CurrentLayout == HokmAndroid.Resource.Layout.roommanager)
+                if (Hokm.CurrentLayout == HokmAndroid.Resource.Layout.RoomStartGame)
                     UI.actLoginActivity.SetRoomRules(value);
                 if (value.HostUserName == UserName || ShareNameSpace.ShareFunctions.HaveAdminAccess(Hokm.GroupNumber))
                 {

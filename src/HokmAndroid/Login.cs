@@ -14,7 +14,6 @@ using Android.Telephony;
 using ShareNameSpace;
 using System.IO;
 using Android.Content.PM;
-using XamariniOS;
 using Android.Net;
 using Android.Gms.Ads;
 using Android.Gms.Ads.Purchase;
@@ -1061,7 +1060,8 @@ namespace HokmAndroid
         }
         private void btnSignUp_Click(object sender, EventArgs e)
         {
-            Hokm.OpenUrl(HokmLinks.GetLink(Links.SignUp));
+            Intent intent = new Intent(this, typeof(VerifyMobileActivity));
+            StartActivityForResult(intent, REQUEST_ALAKI);
         }
 
         #endregion

@@ -49,5 +49,6 @@ namespace HokmAndroid
         AllRooms,
         AddToBlackList,
         FreeLazem,
+        SubMenu,
     }
 }

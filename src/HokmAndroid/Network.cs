@@ -430,14 +430,14 @@ namespace HokmAndroid
 
                             case ServerCommand.OpenForm1:
                                 a = new ArrayList();
-                                a.Add(Resource.Layout.Game);
+                                a.Add(Resource.Layout.GameStarted);
                                 DoRecieveCommands.Qu.Enqueue(
                                 new Task(new DoTask(DoRecieveCommands.OpenForm), a));
                                 break;
 
                             case ServerCommand.OpenStartGameForm:
                                 a = new ArrayList();
-                                a.Add(Resource.Layout.startgame);
+                                a.Add(Resource.Layout.RoomStartGame);
                                 DoRecieveCommands.Qu.Enqueue(
                                 new Task(new DoTask(DoRecieveCommands.OpenForm), a));
                                 break;

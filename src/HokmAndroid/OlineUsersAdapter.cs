@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Android.Widget;
 using Android.Views;
 using ShareNameSpace;
-using Hokm;
 
 namespace HokmAndroid
 {

@@ -19,7 +19,7 @@ namespace HokmAndroid
         {
             if (NeedToLoadAgain)
             {
-                var adUnit = new RewardedAd(UI.activeActivity, adUintId);
+                var adUnit = new RewardedAd((Context)UI.activeActivity, adUintId);
                 // The user id and custom data go to server-side reward verification, tying the
                 // reward to this player and this screen.
                 adUnit.SetServerSideVerificationOptions(new ServerSideVerificationOptions.Builder().SetUserId(Hokm.UserName).SetCustomData("OnlineUsersList").Build());
@@ -45,6 +45,35 @@ namespace HokmAndroid
             }
             else
                 Commands.AskOnlineUsers();
+        }
+    }
+
+    /// <summary>
+    /// Load callback that holds the rewarded ad it loads.
+    /// </summary>
+    class RADCLB : RewardedAdLoadCallback
+    {
+        public RewardedAd Ad;
+
+        public RADCLB(RewardedAd ad)
+        {
+            Ad = ad;
+        }
+    }
+
+    /// <summary>
+    /// Asks for the online users list once the ad is closed or fails to show.
+    /// </summary>
+    class RewardResult : RewardedAdCallback
+    {
+        public override void OnRewardedAdClosed()
+        {
+            Commands.AskOnlineUsers();
+        }
+
+        public override void OnRewardedAdFailedToShow(int p0)
+        {
+            Commands.AskOnlineUsers();
         }
     }
 }

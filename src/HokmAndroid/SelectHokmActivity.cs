@@ -44,6 +44,7 @@ namespace HokmAndroid
                     Commands.SetHokm(ShareNameSpace.Hokm.Del);
                     Finish();
                 };
+                tmrSelectHokm.Start();
 
                 FindViewById<ImageView>(Resource.Id.btnDel).Click += (a, c) =>
                 {
@@ -111,6 +112,12 @@ namespace HokmAndroid
             }
         }
         #endregion
+
+        protected override void OnDestroy()
+        {
+            tmrSelectHokm?.Stop();
+            base.OnDestroy();
+        }
 
         /// <summary>
         /// Back is swallowed with only a sound, so the player cannot leave without choosing, except

@@ -9,7 +9,7 @@ namespace HokmAndroid
     {
         ArrayList Params;
         DoTask Act;
-        public Task(DoTask act, ArrayList list)
+        public Task(DoTask act, ArrayList list = null)
         {
             this.Act = act;
             this.Params = list;

@@ -80,7 +80,18 @@ namespace ShareNameSpace {
         YouAreNotVIPWithString=166,
         YouAreNotVIPWithStringAndWhere=167,
         QA=168,
-        UserCanEarnFreeLazemByWatchingRewardedAds=169
+        UserCanEarnFreeLazemByWatchingRewardedAds=169,
+        GiveIt,
+        LostIt,
+        TakeIt,
+        Timer,
+        PleaseWait,
+        BirouKon,
+        MabCount,
+        Money,
+        NewGame,
+        ChatLevel,
+        FighterLevel
 
     }
     /// <summary>

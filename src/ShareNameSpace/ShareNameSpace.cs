@@ -195,7 +195,7 @@ namespace ShareNameSpace
     {
         public new Exception InnerException;
         public string ErrorText = "";
-        public HokmException(string ErrorText, Exception Inner)
+        public HokmException(string ErrorText, Exception Inner = null)
         {
             this.ErrorText=ErrorText;
             InnerException = Inner;
