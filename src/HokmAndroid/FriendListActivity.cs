@@ -50,7 +50,7 @@ namespace HokmAndroid
             {
                 UI.Ask("حذف", string.Format("آیا می خواهید {0} را از لیست دوستان خود حذف کنید؟", Hokm.FriendsList.GetItem(e.Position).UserName), delegate {
                     Commands.RemoveFriend(Hokm.FriendsList.GetItem(e.Position).UserName);
-                });
+                }, null);
             }
         }
 
