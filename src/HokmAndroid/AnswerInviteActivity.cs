@@ -67,12 +67,11 @@ namespace HokmAndroid
 
         void btnAccept_Click(object sender, EventArgs e)
         {
-            // A watch invitation is not honoured in this client; it only shows a notice and
-            // closes.
+            // A watch invitation is not honoured in this client; it only shows a notice, on this
+            // screen, whose OK reopens the alert queue.
             if (watch == 1)
             {
                 UI.ShowAlertDialog("در این نسخه امکان تماشای اتاق ها وجود ندارد");
-                Finish();
                 return;
             }
             Commands.JoinToRoom(code);
