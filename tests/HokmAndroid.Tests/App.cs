@@ -80,7 +80,18 @@ namespace HokmAndroid.Tests
 
         public static string Text(string view)
         {
-            return Device.Run(() => ((TextView)Device.Find(view)).Text);
+            return Device.Run(() => (Device.Find(view) as TextView)?.Text);
+        }
+
+        /// <summary>The view's line on the device's screen: image, colour, state.</summary>
+        public static string Look(string view)
+        {
+            return Device.Run(() => Device.Find(view).Describe());
+        }
+
+        public static bool Checked(string view)
+        {
+            return Device.Run(() => ((CompoundButton)Device.Find(view)).Checked);
         }
 
         public static bool Event(string prefix, int after = 0)

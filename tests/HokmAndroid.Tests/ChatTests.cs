@@ -22,11 +22,6 @@ namespace HokmAndroid.Tests
             App.Until(() => App.Shows("ChatBoxActivity"));
         }
 
-        internal static string Text(string view)
-        {
-            return Device.Run(() => (Device.Find(view) as Android.Widget.TextView)?.Text);
-        }
-
         internal static bool Screen(string text)
         {
             return Device.Screen().Contains(text);
@@ -85,7 +80,7 @@ namespace HokmAndroid.Tests
             App.Until(() => Screen("\"sara is talking\" color=#8c3278 underlined"));
             App.Do("menu", "choose 2");
             // One line from the menu, one from the reading thread ending.
-            App.Until(() => Text("txtMessageboxrow@4") == "!!!ارتباط با سرور صوتی قطع شد!!!");
+            App.Until(() => App.Text("txtMessageboxrow@4") == "!!!ارتباط با سرور صوتی قطع شد!!!");
             Assert.False(VoiceServer.Connected());
         }
 

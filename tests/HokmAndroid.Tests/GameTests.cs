@@ -23,11 +23,6 @@ namespace HokmAndroid.Tests
             return asked;
         }
 
-        static string Img(string view)
-        {
-            return Device.Run(() => Device.Find(view).Describe());
-        }
-
         static ProgressBar Bar()
         {
             return (ProgressBar)Device.Find("prgReturnTimer");
@@ -40,14 +35,14 @@ namespace HokmAndroid.Tests
             App.Send("room EnablSaresNares 1", "SendRoomUsersAndRules", "Cards5 D01K02P03S04D13");
             App.Until(() => App.Shows("SelectHokmActivity"));
             Assert.Equal("imgHandCard1 ImageView img=d1|imgHandCard2 ImageView img=k2|imgHandCard3 ImageView img=p3|imgHandCard4 ImageView img=s4|imgHandCard5 ImageView img=d13",
-                string.Join("|", Enumerable.Range(1, 5).Select(i => Img("imgHandCard" + i))));
-            Assert.Equal("llSaresNare LinearLayout", Img("llSaresNare"));
+                string.Join("|", Enumerable.Range(1, 5).Select(i => App.Look("imgHandCard" + i))));
+            Assert.Equal("llSaresNare LinearLayout", App.Look("llSaresNare"));
             Assert.Equal("SetHokm " + (int)ShareNameSpace.Hokm.Sares, App.Sends("SetHokm", "tap btnSares"));
             App.Until(() => !App.Shows("SelectHokmActivity"));
 
             App.Send("room EnablSaresNares 0", "SendRoomUsersAndRules", "Cards5 K01K02K03K04K05");
             App.Until(() => App.Shows("SelectHokmActivity"));
-            Assert.Equal("llSaresNare LinearLayout invisible", Img("llSaresNare"));
+            Assert.Equal("llSaresNare LinearLayout invisible", App.Look("llSaresNare"));
             Assert.Equal("SetHokm " + (int)ShareNameSpace.Hokm.Del, App.Server.WaitFor("SetHokm", 35000));
             App.Until(() => !App.Shows("SelectHokmActivity"));
             Assert.Null(App.Server.WaitFor("SetHokm", 1000));
@@ -61,26 +56,26 @@ namespace HokmAndroid.Tests
             var avatar = Path.GetTempFileName();
             File.WriteAllBytes(avatar, new byte[] { 1, 2, 3, 4, 5 });
             App.Send("AvatarUrl golnar " + new Uri(avatar).AbsoluteUri, "Hakem kaveh", "Hokm K", "YourCards D01K05S12");
-            App.Until(() => Img("imgUser1") == "imgUser1 ImageView img=bitmap(5 bytes)" && Img("pcrCard3").EndsWith("s12"));
+            App.Until(() => App.Look("imgUser1") == "imgUser1 ImageView img=bitmap(5 bytes)" && App.Look("pcrCard3").EndsWith("s12"));
             File.Delete(avatar);
-            Assert.Equal("imgPlay2 ImageView", Img("imgPlay2"));
-            Assert.Equal("imgPlay0 ImageView invisible", Img("imgPlay0"));
-            Assert.Equal("imgHokm ImageView img=K", Img("imgHokm"));
-            Assert.Equal("pcrCard2 ImageView img=k5", Img("pcrCard2"));
-            Assert.Equal("pcrCard4 ImageView gone", Img("pcrCard4"));
+            Assert.Equal("imgPlay2 ImageView", App.Look("imgPlay2"));
+            Assert.Equal("imgPlay0 ImageView invisible", App.Look("imgPlay0"));
+            Assert.Equal("imgHokm ImageView img=K", App.Look("imgHokm"));
+            Assert.Equal("pcrCard2 ImageView img=k5", App.Look("pcrCard2"));
+            Assert.Equal("pcrCard4 ImageView gone", App.Look("pcrCard4"));
 
             Assert.Equal("AnjameHarekat K05", App.Sends("AnjameHarekat", "tap pcrCard2"));
             App.Send("AnjameHarekat 0 K05", "AnjameHarekat 1 K09", "AnjameHarekat 2 K01", "AnjameHarekat 3 K13");
-            App.Until(() => Img("imgCard3") == "imgCard3 ImageView img=k13");
+            App.Until(() => App.Look("imgCard3") == "imgCard3 ImageView img=k13");
             Assert.False(Network.EnableRead);
             Assert.Equal("imgCard0 ImageView img=k5|imgCard1 ImageView img=k9|imgCard2 ImageView img=k1",
-                string.Join("|", Enumerable.Range(0, 3).Select(i => Img("imgCard" + i))));
-            Assert.EndsWith("img=k5 gone", Img("pcrCard2"));
+                string.Join("|", Enumerable.Range(0, 3).Select(i => App.Look("imgCard" + i))));
+            Assert.EndsWith("img=k5 gone", App.Look("pcrCard2"));
 
             App.Send("RoomScores 7 1 7 0 0");
             App.Until(() => App.Text("lblRoomScores") == "امتیاز ما: 1/7 امتیاز حریف: 0/7");
             Assert.True(Network.EnableRead);
-            Assert.EndsWith("img=k5 invisible", Img("imgCard0"));
+            Assert.EndsWith("img=k5 invisible", App.Look("imgCard0"));
 
             var score = Hokm.Score + 10;
             App.Send("ProcessScoresWithString 10 \"well played\"");

@@ -57,7 +57,7 @@ namespace HokmAndroid.Tests
             Invite(123, 1);
             Assert.Equal("دعوت به تماشا", Device.Run(() => Device.Top.Title));
             Assert.Equal("پذیرش تماشا", App.Text("btnAccept"));
-            Assert.Contains("disabled", RoomTests.Look("txtDiscardMessage"));
+            Assert.Contains("disabled", App.Look("txtDiscardMessage"));
             App.Do("tap btnAccept");
             App.Until(() => App.DialogMessage == "در این نسخه امکان تماشای اتاق ها وجود ندارد");
             App.Do("ok", "tap btnDiscard");

@@ -23,7 +23,7 @@ namespace HokmAndroid.Tests
 
         static void SavePassword(bool save)
         {
-            if (Device.Run(() => ((CheckBox)Device.Find("chkSavePassword")).Checked) != save)
+            if (App.Checked("chkSavePassword") != save)
             {
                 App.Do("tap chkSavePassword");
             }

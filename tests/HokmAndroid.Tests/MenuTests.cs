@@ -10,11 +10,6 @@ namespace HokmAndroid.Tests
 {
     public class MenuTests
     {
-        static bool Checked(string view)
-        {
-            return Device.Run(() => ((CheckBox)Device.Find(view)).Checked);
-        }
-
         [Fact] // job 28: settings
         public void SettingsAreSavedAndReadBackAtTheNextStart()
         {
@@ -23,7 +18,7 @@ namespace HokmAndroid.Tests
             {
                 App.Do("menu", "choose تنظیمات");
                 App.Until(() => App.Shows("SettingActivity"));
-                Assert.True(Checked("chkPlaySound") && Checked("chkVibration") && !Checked("chkDeclineJoin") && !Checked("chkDisablePV"));
+                Assert.True(App.Checked("chkPlaySound") && App.Checked("chkVibration") && !App.Checked("chkDeclineJoin") && !App.Checked("chkDisablePV"));
                 App.Do("tap chkPlaySound", "tap chkVibration", "tap chkDeclineJoin", "tap chkDisablePV", "type txtDeclineJoinMSG فردا بازی می کنم");
                 App.Do("tap btnPickColor");
                 Assert.Equal("برای انتخاب رنگ متن باید عضو ویژه باشید", App.DialogMessage);

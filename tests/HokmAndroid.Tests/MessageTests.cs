@@ -68,7 +68,7 @@ namespace HokmAndroid.Tests
             Assert.Equal("hello ali", App.Text("txtMessageboxrow@0"));
 
             App.Send("PersonalMessage 0 0 0 sara again");
-            App.Until(() => ChatTests.Text("txtMessageboxrow@1") == "again");
+            App.Until(() => App.Text("txtMessageboxrow@1") == "again");
             Assert.False(Notified("again", events));
             ChatTests.ChatReady();
             Assert.Equal("PersonalMessage 0 0 0 sara hi", App.Sends("PersonalMessage", "type txtChatText hi", "tap btnSendPersonalMessage"));

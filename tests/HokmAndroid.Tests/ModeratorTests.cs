@@ -17,7 +17,7 @@ namespace HokmAndroid.Tests
             {
                 PeopleTests.UserMenu(0, "ابزار مدیریت");
                 App.Until(() => App.Shows("ModeratorToolsActivity") && App.Text("txtToolsUserName") == "sara");
-                Assert.Contains("(0 of 28)", Device.Run(() => Device.Find("spnToolsMCommand").Describe()));
+                Assert.Contains("(0 of 28)", App.Look("spnToolsMCommand"));
                 App.Do("select spnToolsMCommand 4", "type txtToolsMessage hi", "type txtToolsEllat spam", "type txtToolsMeghdar 10", "type txtToolsMinute 30", "type txtToolsHour 2", "tap btnSubmitTools");
                 Assert.Equal("تمام موارد را تکمیل کنید", App.DialogMessage);
                 App.Do("ok", "type txtToolsDay 1");

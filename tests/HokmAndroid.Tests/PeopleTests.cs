@@ -17,25 +17,15 @@ namespace HokmAndroid.Tests
             App.Do("menu", "choose لیست اعضای آنلاین");
             App.Until(() => App.Shows("OnlineUsersActivity"));
             App.Send("ClearOnlineUsersList");
-            App.Until(() => Row("txtUsername1@0") == null);
+            App.Until(() => App.Text("txtUsername1@0") == null);
             App.Send("OnlineUsersList sara Sara 250 5 \"Room 1\"");
-            App.Until(() => Row("txtUsername1@0") == "sara");
+            App.Until(() => App.Text("txtUsername1@0") == "sara");
         }
 
         /// <summary>Opens the user menu of the online users row n and chooses item.</summary>
         internal static void UserMenu(int n, string item)
         {
             App.Do("tap btnInfraction@" + n, "choose " + item);
-        }
-
-        static string Row(string view)
-        {
-            return Device.Run(() => (Device.Find(view) as TextView)?.Text);
-        }
-
-        static string Describe(string view)
-        {
-            return Device.Run(() => Device.Find(view).Describe());
         }
 
         [Fact] // job 22: friends
@@ -45,10 +35,10 @@ namespace HokmAndroid.Tests
             App.Do("menu", "choose لیست دوستان");
             App.Until(() => App.Shows("FriendListActivity"));
             App.Send("ClearFriendsList");
-            App.Until(() => Row("text1@0") == null);
+            App.Until(() => App.Text("text1@0") == null);
             App.Send("FriendsList sara 1", "FriendsList reza 0");
-            App.Until(() => Row("text1@1") == "reza (آفلاین)");
-            Assert.Equal("sara (آنلاین)", Row("text1@0"));
+            App.Until(() => App.Text("text1@1") == "reza (آفلاین)");
+            Assert.Equal("sara (آنلاین)", App.Text("text1@0"));
             App.Do("tap btnSearchDataBase");
             Assert.Equal("نام کاربری را وارد کنید", App.DialogMessage);
             App.Do("ok");
@@ -66,7 +56,7 @@ namespace HokmAndroid.Tests
             App.Until(() => App.Shows("InviteToRoomActivity"));
             App.Do("tap btnFriendList");
             App.Until(() => App.Shows("FriendListActivity"));
-            Assert.Contains(" gone", Describe("lblRelease"));
+            Assert.Contains(" gone", App.Look("lblRelease"));
             App.Do("item lstFriendList 1");
             App.Until(() => App.Shows("InviteToRoomActivity") && App.Text("txtUserName") == "reza");
         }
@@ -83,8 +73,8 @@ namespace HokmAndroid.Tests
             App.Until(() => App.Shows("Login") && Hokm.BlackList.Count == 2);
             var mark = Device.Events.Count;
             App.Do("menu", "choose لیست چشم پوشی");
-            App.Until(() => App.Shows("PickFromListActivity") && Row("text1@1") == "reza");
-            Assert.Equal("sara", Row("text1@0"));
+            App.Until(() => App.Shows("PickFromListActivity") && App.Text("text1@1") == "reza");
+            Assert.Equal("sara", App.Text("text1@0"));
             Assert.True(App.Event("toast: ", mark));
             Assert.Equal("RemoveUserFromBlackList reza", App.Sends("RemoveUserFromBlackList", "item list 1"));
             App.Until(() => App.Shows("Login"));
@@ -101,13 +91,13 @@ namespace HokmAndroid.Tests
             var ad = Device.Events.Skip(mark).Where(e => e.StartsWith("ad: rewarded ") || e.StartsWith("ad: reward ")).ToList();
             Assert.Equal(new[] { "ad: rewarded opened", "ad: reward earned", "ad: rewarded closed" }, ad.Take(3));
             App.Send("ClearOnlineUsersList", "OnlineUsersList sara Sara 250 5 \"Room 1\"", "OnlineUsersList mina Mina 1200 2 \"\"");
-            App.Until(() => Row("txtUsername1@1") == "mina");
+            App.Until(() => App.Text("txtUsername1@1") == "mina");
             Assert.Equal(new[] { "Mina", "1200", ShareFunctions.GetGroupNameByGroupNumber(2, Language.FA), "" },
-                new[] { "txtNickName1@1", "txtScore1@1", "txtGroup1@1", "txtRoom1@1" }.Select(Row));
+                new[] { "txtNickName1@1", "txtScore1@1", "txtGroup1@1", "txtRoom1@1" }.Select(App.Text));
             Assert.EndsWith(": 2)", App.Text("btnRefresh"));
 
             App.Do("type txtSearch MIN");
-            Assert.Contains("scrolled to row 1", Describe("listView1"));
+            Assert.Contains("scrolled to row 1", App.Look("listView1"));
             App.Do("type txtSearch nobody");
             Assert.Null(App.Crash);
 
@@ -137,12 +127,12 @@ namespace HokmAndroid.Tests
             Assert.Equal("AskProfile ali", App.Sends("AskProfile", "menu", "choose پروفایل من"));
             App.Send("ProfileInformation \"<b>Ali</b> 100\"");
             App.Until(() => App.Shows("ProfileActivity"));
-            Assert.Contains("data=\"<b>Ali</b> 100\"", Describe("txtProfile"));
+            Assert.Contains("data=\"<b>Ali</b> 100\"", App.Look("txtProfile"));
             App.Do("back");
             App.Until(() => App.Shows("Login"));
             App.Send("OpenUrlInHokmBrowser http://links.example/league");
             App.Until(() => App.Shows("ProfileActivity"));
-            Assert.Contains("url=http://links.example/league", Describe("txtProfile"));
+            Assert.Contains("url=http://links.example/league", App.Look("txtProfile"));
         }
 
         [Fact] // job 26: report a user

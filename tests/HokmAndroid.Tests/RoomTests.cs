@@ -9,16 +9,6 @@ namespace HokmAndroid.Tests
 {
     public class RoomTests
     {
-        internal static string Look(string view)
-        {
-            return Device.Run(() => Device.Find(view).Describe());
-        }
-
-        static bool Checked(string view)
-        {
-            return Device.Run(() => ((CompoundButton)Device.Find(view)).Checked);
-        }
-
         // The lobby list holds just the server's current room under this name and code.
         static void ListRoom(string name, int code, params string[] rules)
         {
@@ -54,13 +44,13 @@ namespace HokmAndroid.Tests
                 "room EnableWatch 1", "room EnableWatchersChat 0", "room EnableChat 0", "room OnlyInvite 1", "room FriendsOnly 0");
             Assert.Equal("sara", App.Text("mtxtUsername@0"));
             Assert.EndsWith("4", App.Text("mtxtRoomLevel@0"));
-            Assert.Contains("img=stopwatch20", Look("imgEnableTime@0"));
-            Assert.Contains("img=deck3card", Look("imgDastCound@0"));
-            Assert.Contains("img=time90", Look("imgReturnTime@0"));
-            Assert.Contains("img=audience_enablewithoutmessage", Look("imgEnableWatch@0"));
-            Assert.Contains("img=disablechat", Look("imgEnableChat@0"));
-            Assert.Contains("img=inviteonly", Look("imgOnlyInvite@0"));
-            Assert.EndsWith("gone", Look("imgFriendsOnly@0"));
+            Assert.Contains("img=stopwatch20", App.Look("imgEnableTime@0"));
+            Assert.Contains("img=deck3card", App.Look("imgDastCound@0"));
+            Assert.Contains("img=time90", App.Look("imgReturnTime@0"));
+            Assert.Contains("img=audience_enablewithoutmessage", App.Look("imgEnableWatch@0"));
+            Assert.Contains("img=disablechat", App.Look("imgEnableChat@0"));
+            Assert.Contains("img=inviteonly", App.Look("imgOnlyInvite@0"));
+            Assert.EndsWith("gone", App.Look("imgFriendsOnly@0"));
             App.Send("ClearRoomList");
             App.Until(() => Hokm.roomListAdapter.Count == 0);
 
@@ -88,10 +78,10 @@ namespace HokmAndroid.Tests
             App.Until(() => App.Shows("CreateRoomActivity"));
             Assert.Equal(Hokm.NickName, App.Text("txtRoomName"));
             Assert.Equal("0", App.Text("lblLevelLimit"));
-            Assert.True(Checked("rbtn7dast") && Checked("rbtn15s") && Checked("rbtn120s") && Checked("chkChat") && !Checked("chkSlur"));
+            Assert.True(App.Checked("rbtn7dast") && App.Checked("rbtn15s") && App.Checked("rbtn120s") && App.Checked("chkChat") && !App.Checked("chkSlur"));
             App.Do("type txtRoomName My hall", "seek skbrLevelLimit 5", "tap rbtn3dast", "tap rbtn30s", "tap rbtn90s", "tap chkSlur", "tap chkChat");
             Assert.Equal("5", App.Text("lblLevelLimit"));
-            Assert.False(Checked("rbtn7dast") || Checked("rbtn5dast") || Checked("rbtn15s") || Checked("rbtn120s"));
+            Assert.False(App.Checked("rbtn7dast") || App.Checked("rbtn5dast") || App.Checked("rbtn15s") || App.Checked("rbtn120s"));
             var line = App.Sends("CreateRoom", "tap btnOK");
             foreach (var rule in new[] { "Name=\"My hall\"", "LevelLimit=5", "DastCount=3", "Time=30", "ReturnTime=90", "_EnableSlur=1", "_EnableChat=0", "_EnableKot=1" })
             {
@@ -142,18 +132,18 @@ namespace HokmAndroid.Tests
         {
             WaitingRoom("sara");
             Assert.StartsWith("Ali | ", App.Text("btnUser0"));
-            Assert.EndsWith("bg=" + Android.Graphics.Color.Green, Look("btnUser0"));
-            Assert.EndsWith("bg=" + Android.Graphics.Color.Red, Look("btnUser1"));
+            Assert.EndsWith("bg=" + Android.Graphics.Color.Green, App.Look("btnUser0"));
+            Assert.EndsWith("bg=" + Android.Graphics.Color.Red, App.Look("btnUser1"));
             Assert.EndsWith("sara", App.Text("lblStartGameHostName"));
             Assert.EndsWith("3", App.Text("lblStartGameLevelLimit"));
-            Assert.Contains("img=true12", Look("imgTime"));
-            Assert.Contains("disabled", Look("btnEditRoomRules"));
+            Assert.Contains("img=true12", App.Look("imgTime"));
+            Assert.Contains("disabled", App.Look("btnEditRoomRules"));
             Tap("ChangeReadyState", "btnChangeReadyState");
             Assert.Equal("ChangeGroup 1", Tap("ChangeGroup", "btnGoUp"));
             Assert.Equal("ChangeGroup 0", Tap("ChangeGroup", "btnGoDown"));
 
             App.Send("UAreHost");
-            App.Until(() => Hokm.IAmHost && !Look("btnEditRoomRules").Contains("disabled"));
+            App.Until(() => Hokm.IAmHost && !App.Look("btnEditRoomRules").Contains("disabled"));
             App.Do("tap btnUser1", "choose " + (int)MenuItemId.KickFromRoom);
             Assert.Equal("KickPlayerFromRoom sara", App.Sends("KickPlayerFromRoom", "ok"));
 
