@@ -33,8 +33,8 @@ namespace HokmAndroid
         EditText txtMessage;
         public ListView lstChatl;
         /// <summary>
-        /// This static flag is set elsewhere. Once it is true, every resume of this screen closes
-        /// it straight away, and nothing shown here sets it back to false.
+        /// Set when the player is kicked from the chat room: while it is true, every resume of this
+        /// screen closes it straight away. Opening a new chat box sets it back to false.
         /// </summary>
         public static bool Kick = false;
 

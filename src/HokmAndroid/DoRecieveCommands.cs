@@ -307,6 +307,7 @@ internal static void Cards5(ArrayList l)
         internal static void StartGame(ArrayList l)
         {
             Hokm.roomChatAdapter.ClearItems();
+            Hokm.RoomUnreadMessageCount = 0;
             UI.actLoginActivity.SetContentView(Resource.Layout.GameStarted);
             if (Hokm._ClientRoom != null)
                 Hokm.ClientRoom = Hokm._ClientRoom;
@@ -603,6 +604,7 @@ internal static void Cards5(ArrayList l)
         {
             Hokm.ChatBoxUsers.Clear();
             Hokm.chatBoxAdapter.ClearItems();
+            ChatBoxActivity.Kick = false;
 
             var intent = new Intent(UI.actLoginActivity, typeof(ChatBoxActivity));
 
@@ -640,8 +642,11 @@ internal static void Cards5(ArrayList l)
             var URL = (string)l[1];
             UI.ShowAlertDialog("به روز رسانی", Msg);
             Hokm.OpenUrl(URL);
-            System.Threading.Thread.Sleep(5000);
-            Hokm.ExitApplication();
+            new System.Threading.Thread(new System.Threading.ThreadStart(delegate ()
+            {
+                System.Threading.Thread.Sleep(5000);
+                Hokm.ExitApplication();
+            })).Start();
         }
         internal static void NewVersionAvailable(ArrayList l)
         {

@@ -660,6 +660,7 @@ namespace HokmAndroid
 
                 btnEditRoomRules = FindViewById<Button>(Resource.Id.btnEditRoomRules);
                 btnEditRoomRules.Click += btnEditRoomRules_Click;
+                btnEditRoomRules.Enabled = Hokm.IAmHost;
 
                 btnUser0.Click += btnUser0_Click;
                 btnUser1.Click += btnUser0_Click;
@@ -733,6 +734,7 @@ namespace HokmAndroid
 
                 Hokm.roomListAdapter.NotifyDataSetChanged();
                 Hokm.roomChatAdapter.ClearItems();
+                Hokm.RoomUnreadMessageCount = 0;
                 Hokm.tmrRefreshRoomList.Start();
 
                 RegisterForContextMenu(btnRefreshRoomList);

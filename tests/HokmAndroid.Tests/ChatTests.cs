@@ -62,7 +62,9 @@ namespace HokmAndroid.Tests
             App.Until(() => App.Shows("ChatBoxActivity"));
             App.Send("KickFromChatRoom");
             App.Until(() => App.Shows("Login"));
-            ChatBoxActivity.Kick = false;
+            App.Send("ClearChatBoxUsers Iran");
+            App.Until(() => App.Shows("ChatBoxActivity"));
+            Assert.Equal("LeaveLabiChat", App.Sends("LeaveLabiChat", "back"));
         }
 
         [Fact] // job 18: voice

@@ -114,8 +114,10 @@ namespace HokmAndroid.Tests
             Assert.True(App.Event("open link http://links.example/new", n));
             var kills = App.Kills;
             App.Send("NewVersionAvailableAndCantContinue \"باید به روز کنید\" http://links.example/must");
+            // The message is on the screen, and the UI thread answers, while the app waits to end.
+            App.Until(() => App.DialogMessage == "باید به روز کنید");
+            Assert.Equal(kills, App.Kills);
             App.Until(() => App.Kills == kills + 1);
-            Assert.Equal("باید به روز کنید", App.DialogMessage);
             Assert.True(App.Event("open link http://links.example/must", n));
             App.Do("ok");
         }

@@ -119,12 +119,13 @@ namespace HokmAndroid.Tests
             Assert.True(Hokm.IsWatching);
             Assert.Equal("sara (Sara)", App.Text("lblUser0"));
             App.Lobby();
-            ListRoom("Hall8", 81);
+            ListRoom("Hall8", 81, "room HostUserName sara");
             App.Sends("AskWatch", "tap btnWatch@0");
             App.Send("JoinWatch 0");
             App.Until(() => App.Layout(Resource.Layout.RoomStartGame));
             Assert.True(Hokm.IsWatching);
             Assert.EndsWith("Hall8", App.Text("lblStartGameRoomName"));
+            Assert.Contains("disabled", App.Look("btnEditRoomRules"));
         }
 
         [Fact] // job 9: waiting room
@@ -172,7 +173,10 @@ namespace HokmAndroid.Tests
             Assert.Equal("sara: hi", App.Text("txtMessageboxrow@0"));
             App.Do("tap btnRoomChatBack");
             Assert.EndsWith("(0)", App.Text("btnRoomChat"));
+            App.Send("MessageInRoom \"sara: ready?\"");
+            App.Until(() => App.Text("btnRoomChat").EndsWith("(1)"));
 
+            // The chat is emptied when the game starts, and its unread count with it.
             App.Send("StartGame", "MessageInRoom \"reza: go\"");
             App.Until(() => App.Layout(Resource.Layout.GameStarted) && App.Text("btnRoomChat").EndsWith("(1)"));
             App.Do("tap btnRoomChat", "type txtMessage bye");
