@@ -243,9 +243,10 @@ namespace ShareNameSpace
     {
         public static bool Pipe(string comm)
         {
+            TcpClient cl = null;
             try
             {
-                TcpClient cl = new TcpClient("127.0.0.1", 9000);
+                cl = new TcpClient("127.0.0.1", 9000);
                 NetworkStream str = cl.GetStream();
                 byte[] temp = WriteString(comm);
                 str.Write(temp, 0, temp.Length);
@@ -254,6 +255,7 @@ namespace ShareNameSpace
             }
             catch
             {
+                cl?.Close();
                 return false;
             }
         }
@@ -329,6 +331,8 @@ namespace ShareNameSpace
         }
         public static byte[] WriteInt(int ii)
         {
+            if (ii < 0 || ii > 999999)
+                throw new OverflowException("عدد خارج از محدوده ی 0 تا 999999: " + ii);
             byte[] result = new byte[] { (byte)(ii % 100), 0, 0 };
             ii /= 100;
             result[1] = (byte)(ii % 100);
@@ -360,12 +364,12 @@ namespace ShareNameSpace
                 switch (num)
                 {
                     case 0: GroupName = "Admin"; break;
-                    case 1: GroupName = "VIP"; break;
+                    case 1: GroupName = "Senior Admin"; break;
                     case 2: GroupName = "VIP Superwisor"; break;
                     case 3: GroupName = "Superwisor"; break;
                     case 4: GroupName = "VIP"; break;
                     case 5: GroupName = "Member"; break;
-                    case 6: GroupName = "عضو افتخاری"; break;
+                    case 6: GroupName = "Honorary Member"; break;
                 }
             return GroupName;
         }
@@ -511,7 +515,7 @@ namespace ShareNameSpace
             this.Name = name;
             this.Code=CodeCounter;
             CodeCounter++;
-            if (CodeCounter == 1000000000)
+            if (CodeCounter == 1000000)
                 CodeCounter = 0;
         }
         public override string ToString()

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Text;
 using ShareNameSpace;
@@ -7,7 +8,7 @@ namespace HokmAndroid.Tests
 {
     public class ShareTests
     {
-        [Fact] // ints travel as three base-100 digits, lowest first: 0 to 999999
+        [Fact] // ints travel as three base-100 digits, lowest first: 0 to 999999, and nothing else
         public void IntsAreThreeBase100Digits()
         {
             Assert.Equal(new byte[] { 56, 34, 12 }, ShareFunctions.WriteInt(123456));
@@ -15,6 +16,14 @@ namespace HokmAndroid.Tests
             {
                 Assert.Equal(i, ShareFunctions.ReadInt(new MemoryStream(ShareFunctions.WriteInt(i))));
             }
+            Assert.Throws<OverflowException>(() => ShareFunctions.WriteInt(1000000));
+            Assert.Throws<OverflowException>(() => ShareFunctions.WriteInt(-1));
+            // so room codes wrap within them
+            var counter = ShareRoom.CodeCounter;
+            ShareRoom.CodeCounter = 999999;
+            Assert.Equal(999999, new ShareRoom("a").Code);
+            Assert.Equal(0, new ShareRoom("b").Code);
+            ShareRoom.CodeCounter = counter;
         }
 
         [Fact] // strings: their UTF-8 byte count as an int, then the bytes; null goes as empty
