@@ -82,6 +82,12 @@ namespace HokmAndroid
             base.OnPause();
         }
 
+        protected override void OnDestroy()
+        {
+            audioTrack.Release();
+            base.OnDestroy();
+        }
+
         void btnSend_Click(object sender, EventArgs e)
         {
             // An empty message is not sent, and nothing is sent while the chat timer flag is off.

@@ -70,6 +70,13 @@ namespace HokmAndroid
             base.OnCreateContextMenu(menu, v, menuInfo);
         }
 
+        public override void OnContextMenuClosed(IMenu menu)
+        {
+            // The tapped row's name lasts only for its own menu, so a later long press gets none.
+            OnCreateContextMenu_Tag = null;
+            base.OnContextMenuClosed(menu);
+        }
+
         public override bool OnMenuItemSelected(int featureId, IMenuItem item)
         {
             base.OnMenuItemSelected(featureId, item);

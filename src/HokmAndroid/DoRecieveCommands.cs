@@ -523,7 +523,9 @@ internal static void Cards5(ArrayList l)
             var color = Android.Graphics.Color.Rgb((byte)l2[0], (byte)l2[1], (byte)l2[2]);
 
             
-            if (SettingActivity.stDisablePV)
+            // The automatic answer is not answered again, or two such clients would answer each other
+            // for ever.
+            if (SettingActivity.stDisablePV && msg != "گفتگوی خصوصی خود را بسته است")
             {
                 Commands.SendPersonalMessage(username, "گفتگوی خصوصی خود را بسته است", System.Drawing.Color.Red);
                 return;

@@ -62,7 +62,18 @@ namespace HokmAndroid
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
-            CheckPermission();
+            // Denied for good ("don't ask again"): a new request would be refused at once, again and
+            // again, so the app says why it can't run and ends.
+            if (grantResults.Length > 0 && grantResults[0] == Permission.Denied && !ActivityCompat.ShouldShowRequestPermissionRationale(this, Android.Manifest.Permission.ReadPhoneState))
+            {
+                AlertDialog.Builder adb = new AlertDialog.Builder(this);
+                adb.SetMessage("حکم آنلاین برای اجرا نیاز به دسترسی به تلفن دارد");
+                adb.SetCancelable(false);
+                adb.SetPositiveButton("باشه", delegate { Hokm.ExitApplication(); });
+                adb.Show();
+            }
+            else
+                CheckPermission();
         }
         
     }

@@ -196,14 +196,18 @@ namespace HokmAndroid
 
         private static void tmrReturnTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            if(ReturnTimeCounter == 0)
+            // Elapsed fires on a pool thread; the bar is changed on the UI thread.
+            UI.actLoginActivity.RunOnUiThread(() =>
             {
-                UI.actLoginActivity.prgReturnTimer.Visibility = ViewStates.Invisible;
-                tmrReturnTimer.Enabled = false;
-                return;
-            }
-            ReturnTimeCounter--;
-            UI.actLoginActivity.prgReturnTimer.Progress = ReturnTimeCounter;
+                if(ReturnTimeCounter == 0)
+                {
+                    UI.actLoginActivity.prgReturnTimer.Visibility = ViewStates.Invisible;
+                    tmrReturnTimer.Enabled = false;
+                    return;
+                }
+                ReturnTimeCounter--;
+                UI.actLoginActivity.prgReturnTimer.Progress = ReturnTimeCounter;
+            });
         }
 
         private static void tmrDestroy_Elapsed(object sender, ElapsedEventArgs e)

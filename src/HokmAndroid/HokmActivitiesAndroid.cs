@@ -544,9 +544,9 @@ namespace HokmAndroid
             
             if (profile != null && profile != "")
             {
-                // The profile text is loaded as data with no MIME type given. If a url is also
-                // given, the page load that follows replaces it.
-                wv.LoadData(profile, null, "UTF-8"); 
+                // The profile text is loaded as base64 data, so any letter, '%' or '#' shows as
+                // written. If a url is also given, the page load that follows replaces it.
+                wv.LoadData(System.Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(profile)), "text/html; charset=utf-8", "base64");
             }
             
             if (url != null && url != "")

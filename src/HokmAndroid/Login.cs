@@ -793,8 +793,10 @@ namespace HokmAndroid
                 menu.Add(0, (int)MenuItemId.MyFriendsRoom, 0, "دوستان من در آن حضور دارند");
                 menu.Add(0, (int)MenuItemId.AllRooms, 0, "همه اتاق ها");
             }
-            else if (OnCreateContextMenu_Tag != null)
+            else if (v.Tag != null)
             {
+                // The user of the view the menu opens on, whether tapped or long-pressed.
+                OnCreateContextMenu_Tag = v.Tag.ToString();
                 menu.SetHeaderTitle(OnCreateContextMenu_Tag);
                 menu.Add(0, (int)MenuItemId.ViewProfile, 0, "مشاهده پروفایل");
                 menu.Add(0, (int)MenuItemId.AddToFriendList, 1, "افزودن به لیست دوستان");

@@ -102,10 +102,16 @@ namespace HokmAndroid
             {
                 // The selected item is cast back to ModeratorToolsItem, which holds because every
                 // entry added in OnCreate is one. The four numbers go as day, hour, minute, then
-                // amount, so this order must match SendModeratorCommand. int.Parse throws on any
-                // text that is not a whole number, such as a non-numeric string or a value beyond
-                // Int32 range.
-                Commands.SendModeratorCommand(((ModeratorToolsItem)spnMCommand.SelectedItem).com, txtUserName.Text, txtMessage.Text, txtEllat.Text, int.Parse(txtDay.Text), int.Parse(txtHour.Text), int.Parse(txtMinute.Text), int.Parse(txtMeghdar.Text));
+                // amount, so this order must match SendModeratorCommand. A box that holds no whole
+                // number from 0 to 999999 (what the wire carries) gets an alert and nothing is sent.
+                try
+                {
+                    Commands.SendModeratorCommand(((ModeratorToolsItem)spnMCommand.SelectedItem).com, txtUserName.Text, txtMessage.Text, txtEllat.Text, int.Parse(txtDay.Text), int.Parse(txtHour.Text), int.Parse(txtMinute.Text), int.Parse(txtMeghdar.Text));
+                }
+                catch (Exception ex) when (ex is FormatException || ex is OverflowException)
+                {
+                    UI.ShowAlertDialog("در جعبه های عددی عدد صحیح بنویسید");
+                }
             }
             else
                 UI.ShowAlertDialog("تمام موارد را تکمیل کنید");

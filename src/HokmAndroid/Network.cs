@@ -101,13 +101,12 @@ namespace HokmAndroid
                 string Ping = "game.cardserver.example";
                 try
                 {
-                    Ping = ServerSocket.Client.RemoteEndPoint.ToString();
+                    Ping = ((System.Net.IPEndPoint)ServerSocket.Client.RemoteEndPoint).Address.ToString();
                 }
                 catch
                 {
 
                 }
-                Ping = Ping.Substring(0, Ping.IndexOf(":"));
 
                 int ps = 0;
                 int r = 0;
@@ -118,7 +117,7 @@ namespace HokmAndroid
                 string outx;
                 while ((outx = prd.ReadLine()) != null)
                 {
-                    if (outx.ToLower().Contains("icmp_seq"))
+                    if (outx.ToLower().Contains("icmp_seq") && outx.Contains("time="))
                     {
                         string s1 = outx.Substring(outx.IndexOf("time") + 5);
                         string s2 = s1.Substring(0, s1.IndexOf(" "));
@@ -191,7 +190,7 @@ namespace HokmAndroid
                         int i = ServerStream.ReadByte();
                         if (i == -1)
                         {
-                            continue;
+                            throw new HokmException("پایان جریان داده");
                         }
                         ServerCommand SC = (ServerCommand)i;
                         ArrayList a = null;
@@ -634,7 +633,7 @@ namespace HokmAndroid
                                 }
                                 else
                                 {
-                                    throw new System.Exception("URL");
+                                    throw new HokmException("URL");
                                 }
                                 break;
 
@@ -793,6 +792,11 @@ namespace HokmAndroid
                         }
                         catch (IOException ex)
                         {
+                            try
+                            {
+                                Mut.WaitOne();
+                            }
+                            catch { }
                             DataPackage.Position = 0;
                             DataPackageCount = 0;
                             DisconnectedFromServer(new HokmException("عدم توانایی در ارسال اطلاعات به سرور" +

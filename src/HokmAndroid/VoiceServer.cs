@@ -124,11 +124,15 @@ namespace HokmAndroid
                     }
                     else
                     {
+                        // Readable with nothing to read: the server has ended the link.
+                        if (ServerSocket.Client.Poll(0, SelectMode.SelectRead) && ServerSocket.Available == 0)
+                            throw new IOException("پایان جریان داده");
                         Thread.Sleep(100);
                     }
                 }
                 catch
                 {
+                    ServerSocket.Close();
                     DisconnectedFromServer();
                     break;
                 }
@@ -212,6 +216,13 @@ namespace HokmAndroid
                         }
                         catch (IOException)
                         {
+                            try
+                            {
+                                Mut.WaitOne();
+                            }
+                            catch
+                            {
+                            }
                             DataPackage.Position = 0;
                             DataPackageCount = 0;
                             

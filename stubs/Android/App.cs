@@ -150,6 +150,10 @@ namespace Android.App
         {
         }
 
+        public virtual void OnContextMenuClosed(IMenu menu)
+        {
+        }
+
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
         }

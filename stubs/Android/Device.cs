@@ -94,6 +94,14 @@ namespace Android
             get { return Thread.CurrentThread == ui; }
         }
 
+        internal static void CheckThread()
+        {
+            if (ui != null && !OnUi)
+            {
+                throw new InvalidOperationException("Only the original thread that created a view hierarchy can touch its views.");
+            }
+        }
+
         internal static void Post(Action a)
         {
             queue.Add(a);
@@ -466,6 +474,17 @@ namespace Android
             }
         }
 
+        /// <summary>Closes the open menu without a choice; a context menu's activity is told.</summary>
+        static void CloseMenu()
+        {
+            var m = Menu;
+            Menu = null;
+            if (m != null && m.FeatureId == 6)
+            {
+                Guard(() => m.Owner.OnContextMenuClosed(m));
+            }
+        }
+
         static void Choose(string what)
         {
             var m = Menu;
@@ -483,6 +502,10 @@ namespace Android
             Guard(() =>
             {
                 m.Owner.OnMenuItemSelected(m.FeatureId, item);
+                if (m.FeatureId == 6)
+                {
+                    m.Owner.OnContextMenuClosed(m);
+                }
                 if (item.SubMenu != null && item.SubMenu.Items.Count > 0)
                 {
                     Menu = item.SubMenu;
@@ -584,7 +607,7 @@ namespace Android
             {
                 throw new ArgumentException(name + " is not shown or not enabled");
             }
-            Menu = null;
+            CloseMenu();
             return t;
         }
 
@@ -686,7 +709,7 @@ namespace Android
                 case "back":
                     if (Menu != null)
                     {
-                        Menu = null;
+                        CloseMenu();
                     }
                     else if (Dialog != null)
                     {
@@ -698,7 +721,7 @@ namespace Android
                     }
                     break;
                 case "home":
-                    Menu = null;
+                    CloseMenu();
                     Guard(GoHome);
                     break;
                 case "return":

@@ -302,6 +302,11 @@ namespace Android.Media
             Device.Print("audio " + sizeInBytes + " bytes played");
             return sizeInBytes;
         }
+
+        public void Release()
+        {
+            Device.Print("audio track released");
+        }
     }
 }
 
@@ -357,9 +362,10 @@ namespace Android.Webkit
         {
         }
 
+        /// <summary>As on Android: "base64" data is decoded; other data is a data: URL's body, so '#' ends it and %xx is decoded.</summary>
         public void LoadData(string data, string mimeType, string encoding)
         {
-            this.data = data;
+            this.data = encoding == "base64" ? System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data)) : System.Uri.UnescapeDataString(data.Split('#')[0]);
             url = null;
         }
 

@@ -41,7 +41,22 @@ namespace Android.Views
         }
 
         public Context Context { get; }
-        public ViewStates Visibility { get; set; }
+        ViewStates visibility;
+
+        /// <summary>As on Android, changed on the UI thread only.</summary>
+        public ViewStates Visibility
+        {
+            get
+            {
+                return visibility;
+            }
+            set
+            {
+                Device.CheckThread();
+                visibility = value;
+            }
+        }
+
         public bool Enabled { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }

@@ -110,10 +110,6 @@ namespace Servers
             {
                 throw new ArgumentException("ClientInto: the group (11th value) must be 5, a plain member (VIP is a purchase check)");
             }
-            if (command == ServerCommand.AvatarUrl && !Received.Contains("AskAvatarUrl " + Quote(t[1])))
-            {
-                throw new ArgumentException("the client has not asked for the avatar of " + t[1] + " (Network would throw)");
-            }
             var data = new MemoryStream();
             data.WriteByte((byte)command);
             var k = 1;

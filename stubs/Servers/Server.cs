@@ -189,7 +189,7 @@ namespace Servers
             return s == "" || s.IndexOfAny(new[] { ' ', '\t', '"' }) >= 0 ? "\"" + s + "\"" : s;
         }
 
-        /// <summary>Closes the client's link with a reset, as a dropped server does.</summary>
+        /// <summary>Closes the client's link, as a server ending it does.</summary>
         void Close()
         {
             TcpClient c;
@@ -200,7 +200,6 @@ namespace Servers
             }
             if (c != null)
             {
-                c.Client.LingerState = new LingerOption(true, 0);
                 c.Client.Close();
             }
         }

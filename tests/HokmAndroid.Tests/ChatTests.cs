@@ -50,13 +50,16 @@ namespace HokmAndroid.Tests
             Assert.Equal("Reza", App.Text("text1@0"));
             App.Do("item lstOnline 0");
             Assert.Equal("AskProfile reza", App.Sends("AskProfile", "choose " + (int)MenuItemId.ViewProfile));
+            App.Do("hold lstOnline");
+            Assert.Null(Device.Menu);
             App.Do("back");
             App.Until(() => App.Shows("ChatBoxActivity"));
 
             App.Send("ClearChatBox");
             App.Until(() => !Screen("sara: hi all"));
+            var events = Device.Events.Count;
             Assert.Equal("LeaveLabiChat", App.Sends("LeaveLabiChat", "back"));
-            App.Until(() => App.Shows("Login"));
+            App.Until(() => App.Shows("Login") && App.Event("audio track released", events));
 
             App.Send("ClearChatBoxUsers Iran");
             App.Until(() => App.Shows("ChatBoxActivity"));
@@ -80,9 +83,14 @@ namespace HokmAndroid.Tests
             App.Until(() => App.Event("audio 400 bytes played", events));
             App.Send("MicTextInBox \"sara is talking\"");
             App.Until(() => Screen("\"sara is talking\" color=#8c3278 underlined"));
+            // The voice server ending the link is seen, and connecting again works.
+            Assert.True(App.Voice.Execute("voice close"));
+            App.Until(() => App.Text("txtMessageboxrow@3") == "!!!ارتباط با سرور صوتی قطع شد!!!" && !VoiceServer.Connected());
+            App.Do("menu", "choose 1", "ok");
+            App.Until(() => App.Text("txtMessageboxrow@5") == "ارتباط با سرور صوتی برقرار شد");
             App.Do("menu", "choose 2");
             // One line from the menu, one from the reading thread ending.
-            App.Until(() => App.Text("txtMessageboxrow@4") == "!!!ارتباط با سرور صوتی قطع شد!!!");
+            App.Until(() => App.Text("txtMessageboxrow@7") == "!!!ارتباط با سرور صوتی قطع شد!!!");
             Assert.False(VoiceServer.Connected());
         }
 

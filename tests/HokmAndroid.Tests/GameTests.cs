@@ -87,6 +87,12 @@ namespace HokmAndroid.Tests
             App.Until(() => App.DialogMessage != null);
             Assert.StartsWith("امتیاز شما: " + (score + 5) + Environment.NewLine, App.DialogMessage);
             App.Do("ok");
+
+            // An avatar address nobody asked for is a reading error: the link ends, the app goes on.
+            App.Send("AvatarUrl nobody http://links.example/a.png");
+            App.Until(() => App.Layout(Resource.Layout.Login) && App.DialogMessage != null);
+            Assert.EndsWith(Environment.NewLine + "URL", App.DialogMessage);
+            App.Do("ok");
         }
 
         [Fact] // job 15: table menu and leaving
@@ -114,6 +120,9 @@ namespace HokmAndroid.Tests
             App.Send("StopReturnTimer");
             App.Until(() => Bar().Visibility == ViewStates.Invisible);
             Assert.False(Hokm.tmrReturnTimer.Enabled);
+            App.Send("room ReturnTime 2", "SendRoomUsersAndRules", "StartReturnTimer");
+            App.Until(() => Bar().Max == 2);
+            App.Until(() => Bar().Visibility == ViewStates.Invisible && !Hokm.tmrReturnTimer.Enabled, 6000);
 
             var before = Device.Events.Count;
             App.Do("home");

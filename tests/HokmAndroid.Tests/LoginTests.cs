@@ -128,8 +128,17 @@ namespace HokmAndroid.Tests
             LoggedOut();
             Assert.False(Network.Connected());
             App.Lobby();
-            App.Send("close");
-            App.Until(() => App.Layout(Resource.Layout.Login) && App.DialogMessage != null);
+            // The server ends the link: seen at once, though the app sends nothing meanwhile.
+            Hokm.tmrOnline.Stop();
+            try
+            {
+                App.Send("close");
+                App.Until(() => App.Layout(Resource.Layout.Login) && App.DialogMessage != null, 5000);
+            }
+            finally
+            {
+                Hokm.tmrOnline.Start();
+            }
             Assert.StartsWith(Disconnected + System.Environment.NewLine, App.DialogMessage);
             App.Do("ok");
             App.Lobby();

@@ -96,6 +96,9 @@ namespace HokmAndroid.Tests
                     App.Sends("PersonalMessage", () => App.Send("PersonalMessage 0 0 0 reza hey")));
                 Assert.Null(Hokm.PersonalChatListAdapter.Contain("reza"));
                 Assert.False(Notified("hey", events));
+                // Another such client's automatic answer is not answered again.
+                App.Send("PersonalMessage 255 0 0 reza \"گفتگوی خصوصی خود را بسته است\"");
+                Assert.Null(App.Server.WaitFor("PersonalMessage", 1500));
             }
             finally
             {

@@ -20,6 +20,10 @@ namespace HokmAndroid.Tests
                 Assert.Contains("(0 of 28)", App.Look("spnToolsMCommand"));
                 App.Do("select spnToolsMCommand 4", "type txtToolsMessage hi", "type txtToolsEllat spam", "type txtToolsMeghdar 10", "type txtToolsMinute 30", "type txtToolsHour 2", "tap btnSubmitTools");
                 Assert.Equal("تمام موارد را تکمیل کنید", App.DialogMessage);
+                App.Do("ok", "type txtToolsDay x", "tap btnSubmitTools");
+                Assert.Equal("در جعبه های عددی عدد صحیح بنویسید", App.DialogMessage);
+                App.Do("ok", "type txtToolsDay 1000000", "tap btnSubmitTools");
+                Assert.Equal("در جعبه های عددی عدد صحیح بنویسید", App.DialogMessage);
                 App.Do("ok", "type txtToolsDay 1");
                 var sent = App.Sends("DoModeratorCommand", "tap btnSubmitTools");
                 Assert.Equal("DoModeratorCommand " + (int)ModeratorCommand.BanAccount + " sara hi spam 1 2 30 10", sent);

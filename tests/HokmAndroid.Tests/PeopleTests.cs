@@ -125,9 +125,9 @@ namespace HokmAndroid.Tests
         {
             App.Lobby();
             Assert.Equal("AskProfile ali", App.Sends("AskProfile", "menu", "choose پروفایل من"));
-            App.Send("ProfileInformation \"<b>Ali</b> 100\"");
+            App.Send("ProfileInformation \"<b>علی</b> #1, 100%\"");
             App.Until(() => App.Shows("ProfileActivity"));
-            Assert.Contains("data=\"<b>Ali</b> 100\"", App.Look("txtProfile"));
+            Assert.Contains("data=\"<b>علی</b> #1, 100%\"", App.Look("txtProfile"));
             App.Do("back");
             App.Until(() => App.Shows("Login"));
             App.Send("OpenUrlInHokmBrowser http://links.example/league");

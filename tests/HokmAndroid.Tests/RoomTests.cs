@@ -147,6 +147,9 @@ namespace HokmAndroid.Tests
             App.Until(() => Hokm.IAmHost && !App.Look("btnEditRoomRules").Contains("disabled"));
             App.Do("tap btnUser1", "choose " + (int)MenuItemId.KickFromRoom);
             Assert.Equal("KickPlayerFromRoom sara", App.Sends("KickPlayerFromRoom", "ok"));
+            App.Do("hold btnUser2");
+            Assert.Equal("reza", Device.Menu.Header);
+            App.Do("back");
 
             App.Do("tap btnEditRoomRules");
             App.Until(() => App.Shows("CreateRoomActivity"));
