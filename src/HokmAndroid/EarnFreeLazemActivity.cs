@@ -26,6 +26,13 @@ namespace HokmAndroid
             lcb = CreateAd(false);
         }
 
+        protected override void OnDestroy()
+        {
+            Instance = null;
+            lcb = null;
+            base.OnDestroy();
+        }
+
         public static LoadCallBack CreateAd(bool ap)
         {
             RewardedAd ad = new RewardedAd(Instance, "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX");
@@ -117,7 +124,8 @@ namespace HokmAndroid
             public override void OnUserEarnedReward(IRewardItem p0)
             {
                 UI.ShowToast("جایزه برای شما ثبت خواهد شد", ToastLength.Long);
-                lcb = CreateAd(false);
+                if (Instance != null)
+                    lcb = CreateAd(false);
             }
 
             public override void OnRewardedAdOpened()

@@ -117,13 +117,12 @@ namespace HokmAndroid
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
+            InterstitialAd = new InterstitialAd(this);
+            InterstitialAd.AdUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
 			SetContentView(Hokm.CurrentLayout);
 			UI.actLoginActivity = this;
             Intent t = new Intent(this, typeof(GetPermissionActivity));
             StartActivityForResult(t, REQUEST_PERMISSION);
-
-            InterstitialAd = new InterstitialAd(this);
-            InterstitialAd.AdUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX";
         }
         protected override void OnPause()
         {

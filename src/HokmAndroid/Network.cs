@@ -45,9 +45,8 @@ namespace HokmAndroid
             {
                 DataPackage.Seek(0, SeekOrigin.Begin);
                 DataPackageCount = 0;
+                Commands.SendClientInfo(Hokm.HardwareSerial, 4);
             }
-
-            Commands.SendClientInfo(Hokm.HardwareSerial, 4);
 
             new Thread(new ThreadStart(delegate ()
             {
