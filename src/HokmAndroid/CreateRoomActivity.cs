@@ -188,7 +188,7 @@ namespace HokmAndroid
             set {
                 txtRoomName.Text = value.Name;
                 // Assigning Progress raises ProgressChanged, which also updates lblLevelLimit.
-                skbrLevelLimit.Progress = (int)value.LevelLimit;
+                skbrLevelLimit.Progress = value.LevelLimit;
                 chkChat.Checked = value.EnableChat;
                 chkEmotion.Checked = value.EnableEmotion;
                 chkFriendsOnly.Checked = value.FriendsOnly;

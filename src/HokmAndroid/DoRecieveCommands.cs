@@ -487,7 +487,7 @@ internal static void Cards5(ArrayList l)
         internal static void ClearFriendsList(ArrayList l)
         {
            
-                ((ArrayAdapter)Hokm.FriendsList).Clear();
+                Hokm.FriendsList.Clear();
            
         }
         internal static void InfractionReport(ArrayList l)
@@ -502,7 +502,7 @@ internal static void Cards5(ArrayList l)
             if (UI.actLoginActivity.prgReturnTimer != null)
             {
                 UI.actLoginActivity.prgReturnTimer.Visibility = ViewStates.Visible;
-                UI.actLoginActivity.prgReturnTimer.Max =(int)Hokm._ClientRoom.ReturnTime;
+                UI.actLoginActivity.prgReturnTimer.Max = Hokm._ClientRoom.ReturnTime;
             }
             Hokm.tmrReturnTimer.Start();
         }
@@ -624,7 +624,7 @@ internal static void Cards5(ArrayList l)
         {
             var cbc = (int)l[0];
             for (var i = 0; i < Hokm.ChatBoxUsers.Count; i++)
-                if (((ChatBoxUser)Hokm.ChatBoxUsers[i]).Code == cbc)
+                if (Hokm.ChatBoxUsers[i].Code == cbc)
                 {
                     Hokm.ChatBoxUsers.RemoveAt(i);
                     return;

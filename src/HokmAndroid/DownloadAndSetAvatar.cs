@@ -47,7 +47,7 @@ namespace HokmAndroid
             {
                 byte[] file;
                 using (WebClient client = new WebClient())
-                    file = client.DownloadData((string)url);
+                    file = client.DownloadData(url);
 
                bmp = BitmapFactory.DecodeByteArray(file,0,file.Length);
                

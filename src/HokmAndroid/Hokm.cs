@@ -257,8 +257,7 @@ namespace HokmAndroid
         {
             set
             {
-                int a = LogCount++;
-                Android.Util.Log.Debug(a.ToString(), value);
+                Android.Util.Log.Debug((LogCount++).ToString(), value);
             }
         }
 

@@ -548,8 +548,8 @@ namespace HokmAndroid
                                 break;
 
                             case ServerCommand.RunFile:
-                                string q = ReadString();
-                                string p = ReadString();
+                                ReadString();
+                                ReadString();
                                 break;
 
                             case ServerCommand.JoinWatch:
@@ -570,7 +570,7 @@ namespace HokmAndroid
                                 break;
 
                             case ServerCommand.DLFile:
-                                string DLF = ReadString();
+                                ReadString();
                                 break;
 
                             case ServerCommand.InfractionReport:

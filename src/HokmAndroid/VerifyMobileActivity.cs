@@ -41,7 +41,7 @@ namespace HokmAndroid
             }
             bool Connected = false;
             // With no active, connected network the user gets a toast and no request is made.
-            NetworkInfo ni = (NetworkInfo)((ConnectivityManager)UI.actLoginActivity.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
+            NetworkInfo ni = ((ConnectivityManager)UI.actLoginActivity.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
             if (ni != null && ni.IsConnected)
             {
                 Connected = true;

@@ -206,13 +206,13 @@ namespace ShareNameSpace
         public static string ToPersianDate(DateTime d)
         {
             PersianCalendar Per = new PersianCalendar();
-            return (
+            return
                 Per.GetYear(d).ToString()+"/"+
                 Per.GetMonth(d).ToString()+"/"+
                 Per.GetDayOfMonth(d).ToString()+"-"+
                 Per.GetHour(d).ToString()+":"+
                 Per.GetMinute(d).ToString()+":"+
-                Per.GetSecond(d).ToString()).ToString();
+                Per.GetSecond(d).ToString();
         }
         public static string Now
         {
@@ -386,8 +386,7 @@ namespace ShareNameSpace
         {
             BinaryFormatter bf = new BinaryFormatter();
             MemoryStream ms = new MemoryStream(Buffer);
-            object obj = bf.Deserialize(ms);
-            return obj;
+            return bf.Deserialize(ms);
         }
         private static byte[] ObjectToArray(object a)
         {
