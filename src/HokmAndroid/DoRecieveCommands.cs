@@ -68,7 +68,7 @@ namespace HokmAndroid
                 Hokm.OfflineMessages.AddItem(new OfflineMessage(ms[i][0], ms[i][1], ShareNameSpace.HokmDateTime.ToPersianDate(ShareNameSpace.HokmDateTime.ToDateTime(ms[i][2]))));
             var f = new Intent(UI.actLoginActivity, typeof(OfflineMessagesActivity));
   
-            UI.actLoginActivity.StartActivityForResult(f, 100);
+            UI.actLoginActivity.StartActivityForResult(f, Login.REQUEST_ALAKI);
         }
         public static void ShowBallon(ArrayList pars)
         {
@@ -82,7 +82,7 @@ namespace HokmAndroid
             notification.LedOffMS = 500;
             notification.LedOnMS = 500;
 
-            if ((int)Build.VERSION.SdkInt >= 11)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb)
                 notification = new Android.Support.V4.App.NotificationCompat.Builder(UI.actLoginActivity, "CI2")
                           .SetAutoCancel(true)
                              .SetOnlyAlertOnce(true)
@@ -182,7 +182,7 @@ internal static void JoinToRoom(ArrayList l)
             var intent = new Intent(UI.actLoginActivity, typeof(ProfileActivity));
             intent.SetFlags(ActivityFlags.NewTask);
             intent.PutExtra("profile", (string)l[0]);
-            UI.actLoginActivity.StartActivityForResult(intent, 100);
+            UI.actLoginActivity.StartActivityForResult(intent, Login.REQUEST_ALAKI);
         }
 internal static void InviteToRoom(ArrayList l)
 		{
@@ -200,7 +200,7 @@ internal static void InviteToRoom(ArrayList l)
             intent.PutExtra("message", (string)l[3]);
             intent.PutExtra("code", (int)l[4]);
             intent.PutExtra("watch", (sbyte)l[5]);
-            UI.actLoginActivity.StartActivityForResult(intent, 100);
+            UI.actLoginActivity.StartActivityForResult(intent, Login.REQUEST_ALAKI);
 		}
 internal static void KickFromRoom(ArrayList l)
 		{
@@ -360,7 +360,7 @@ internal static void Cards5(ArrayList l)
             if ((byte)l[0] == 1)
             {
                 var intent = new Intent(UI.actLoginActivity, typeof(EarnFreeLazemActivity));
-                UI.actLoginActivity.StartActivityForResult(intent, 100);
+                UI.actLoginActivity.StartActivityForResult(intent, Login.REQUEST_ALAKI);
             }
             else
             {
@@ -561,7 +561,7 @@ internal static void Cards5(ArrayList l)
                     
                     notification.Flags = NotificationFlags.AutoCancel | NotificationFlags.ShowLights;
                     notification.SetLatestEventInfo(UI.actLoginActivity, "پیام خصوصی از " + username, msg, pintent);
-                if ((int)Build.VERSION.SdkInt >= 11)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Honeycomb)
                         notification = new Android.Support.V4.App.NotificationCompat.Builder(UI.actLoginActivity, "CI2")
                            .SetAutoCancel(true)
                             .SetContentIntent(pintent)
@@ -610,7 +610,7 @@ internal static void Cards5(ArrayList l)
 
             var intent = new Intent(UI.actLoginActivity, typeof(ChatBoxActivity));
 
-            UI.actLoginActivity.StartActivityForResult(intent, 100);
+            UI.actLoginActivity.StartActivityForResult(intent, Login.REQUEST_ALAKI);
 
         }
 

@@ -120,7 +120,7 @@ namespace HokmAndroid
                         Notification n;
                         Intent myIntent = new Intent();
                         PendingIntent pendingIntent = PendingIntent.GetActivity(UI.actLoginActivity, 0, myIntent, 0);
-                        if ((int)Build.VERSION.SdkInt < 11)
+                        if (Build.VERSION.SdkInt < BuildVersionCodes.Honeycomb)
                         {
                             n = new Notification(Resource.Drawable.icon, "اتاق پر شده است");
                             n.SetLatestEventInfo(UI.actLoginActivity, "حکم آنلاین", "اتاق پر شد", PendingIntent.GetActivity(UI.actLoginActivity, 0, UI.actLoginActivity.Intent, PendingIntentFlags.CancelCurrent));
@@ -148,7 +148,7 @@ namespace HokmAndroid
 
         public static void CreateNotificationChannel()
         {
-            if ((int)Build.VERSION.SdkInt < 26)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.O)
             {
                 return;
             }
@@ -296,7 +296,7 @@ namespace HokmAndroid
             var myIntent = new Intent(UI.actLoginActivity, typeof(ProfileActivity));
             myIntent.SetFlags(ActivityFlags.NoAnimation);
             myIntent.PutExtra("url", p);
-            UI.actLoginActivity.StartActivityForResult(myIntent, 100);
+            UI.actLoginActivity.StartActivityForResult(myIntent, Login.REQUEST_ALAKI);
         }
     }
 }

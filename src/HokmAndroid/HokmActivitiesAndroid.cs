@@ -102,7 +102,7 @@ namespace HokmAndroid
                     {
                         Intent i = new Intent(this, typeof(InviteToRoomActivity));
                         i.PutExtra("username", OnCreateContextMenu_Tag);
-                        this.StartActivityForResult(i, 100);
+                        this.StartActivityForResult(i, Login.REQUEST_ALAKI);
                         break;
                     }
                 case MenuItemId.AddToFriendList:
@@ -112,21 +112,21 @@ namespace HokmAndroid
                     {
                         Intent i = new Intent(this, typeof(InfractionReportActivity));
                         i.PutExtra("username", OnCreateContextMenu_Tag);
-                        this.StartActivityForResult(i, 100);
+                        this.StartActivityForResult(i, Login.REQUEST_ALAKI);
                         break;
                     }
                 case MenuItemId.SendOfflineMessageWithTag:
                     {
                         Intent i = new Intent(this, typeof(SendOfflineMessageActivity));
                         i.PutExtra("username", OnCreateContextMenu_Tag);
-                        this.StartActivityForResult(i, 100);
+                        this.StartActivityForResult(i, Login.REQUEST_ALAKI);
                         break;
                     }
                 case MenuItemId.ModeratorTools:
                     {
                         Intent i = new Intent(this, typeof(ModeratorToolsActivity));
                         i.PutExtra("username", OnCreateContextMenu_Tag);
-                        this.StartActivityForResult(i, 100);
+                        this.StartActivityForResult(i, Login.REQUEST_ALAKI);
                         break;
                     }
                 case MenuItemId.AskWatchHerRoom:
@@ -230,7 +230,7 @@ namespace HokmAndroid
                     {
                         Intent i = new Intent(this, typeof(InviteToRoomActivity));
                         i.PutExtra("username", this.Username);
-                        this.StartActivityForResult(i, 100);
+                        this.StartActivityForResult(i, Login.REQUEST_ALAKI);
                         break;
                     }
                 case MenuItemId.ViewProfile:
@@ -316,7 +316,7 @@ namespace HokmAndroid
             string userName = Hokm.PersonalChatListAdapter.GetPersonalChatWithPosition(e.Position).Username;
             Intent i = new Intent(this, typeof(PersonalChatActivity));
             i.PutExtra("username", userName);
-            this.StartActivityForResult(i, 100);
+            this.StartActivityForResult(i, Login.REQUEST_ALAKI);
 
             //hide notification for this chat
             UI.notiManager.Cancel(userName.GetHashCode());
@@ -400,7 +400,7 @@ namespace HokmAndroid
 
             Intent i = new Intent(UI.actLoginActivity, typeof(PersonalChatActivity));
             i.PutExtra("username", username);
-            UI.actLoginActivity.StartActivityForResult(i, 100);
+            UI.actLoginActivity.StartActivityForResult(i, Login.REQUEST_ALAKI);
         }
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)

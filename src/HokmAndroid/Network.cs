@@ -45,7 +45,7 @@ namespace HokmAndroid
             {
                 DataPackage.Seek(0, SeekOrigin.Begin);
                 DataPackageCount = 0;
-                Commands.SendClientInfo(Hokm.HardwareSerial, 4);
+                Commands.SendClientInfo(Hokm.HardwareSerial, Hokm.Version);
             }
 
             new Thread(new ThreadStart(delegate ()

@@ -48,7 +48,7 @@ namespace HokmAndroid
 
             intent.PutExtra("lst", lst);
             intent.PutExtra("title", "یکی از دوستانتان را انتخاب کنید");
-            StartActivityForResult(intent, 1);
+            StartActivityForResult(intent, InviteToRoomActivity.PICKFRIEND);
         }
 
         void btnSend_Click(object sender, EventArgs e)
@@ -74,7 +74,7 @@ namespace HokmAndroid
 
         protected override void OnActivityResult(int requestCode, Result resultCode, Android.Content.Intent data)
         {
-            if (resultCode == Result.Ok && requestCode == 1)
+            if (resultCode == Result.Ok && requestCode == InviteToRoomActivity.PICKFRIEND)
             {
                 // Defaults to 0, so a result with no index picks the first friend; this assumes
                 // FriendsList has not changed since the picker opened.

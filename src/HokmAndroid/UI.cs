@@ -30,9 +30,8 @@ namespace HokmAndroid
         public static void StartActivityForResult(Android.App.Activity act)
         {
             var intent = new Intent(actLoginActivity, act.Class);
-            // Always starts from the login activity, whichever screen is active. The request code
-            // is RETURN_NOTIFICATION_ID, which is 100.
-            actLoginActivity.StartActivityForResult(intent, RETURN_NOTIFICATION_ID);
+            // Always starts from the login activity, whichever screen is active.
+            actLoginActivity.StartActivityForResult(intent, Login.REQUEST_ALAKI);
         }
 
         internal static void CloseActivity(Activity act)
@@ -269,7 +268,7 @@ namespace HokmAndroid
                 }
                 else
                 {
-                    if ((int)Android.OS.Build.VERSION.SdkInt < (int)Android.OS.BuildVersionCodes.Honeycomb)
+                    if (Android.OS.Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.Honeycomb)
                     {
                         returnNotification.SetLatestEventInfo(
                         actLoginActivity,

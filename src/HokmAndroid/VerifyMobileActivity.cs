@@ -93,7 +93,7 @@ namespace HokmAndroid
                 else
                 {
                     var intent = new Intent(this, typeof(SignUpActivity));
-                    StartActivityForResult(intent, 100);
+                    StartActivityForResult(intent, Login.REQUEST_ALAKI);
                 }
             }));
 

@@ -779,6 +779,7 @@ namespace Android.OS
     public enum BuildVersionCodes
     {
         Honeycomb = 11,
+        O = 26,
         P = 28
     }
 
