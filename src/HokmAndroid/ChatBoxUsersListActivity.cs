@@ -16,7 +16,7 @@ namespace HokmAndroid
     {
         /// <summary>
         /// Shared request code for child screens opened from here and from the chat box; no result
-        /// from these screens is read in the code shown.
+        /// from these screens is read.
         /// </summary>
         public const int REQUEST_ALAKI = 100;
 

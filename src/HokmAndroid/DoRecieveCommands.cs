@@ -516,11 +516,11 @@ internal static void Cards5(ArrayList l)
             Hokm.tmrReturnTimer.Stop();
         }
 
-        public static void PersonalMessage(ArrayList l2)
+        public static void PersonalMessage(ArrayList l)
         {
             
-            string username = (string)l2[3],msg= (string)l2[4];
-            var color = Android.Graphics.Color.Rgb((byte)l2[0], (byte)l2[1], (byte)l2[2]);
+            string username = (string)l[3],msg= (string)l[4];
+            var color = Android.Graphics.Color.Rgb((byte)l[0], (byte)l[1], (byte)l[2]);
 
             
             // The automatic answer is not answered again, or two such clients would answer each other

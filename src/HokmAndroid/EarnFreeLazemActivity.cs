@@ -33,12 +33,12 @@ namespace HokmAndroid
             base.OnDestroy();
         }
 
-        public static LoadCallBack CreateAd(bool ap)
+        public static LoadCallBack CreateAd(bool autoPlay)
         {
             RewardedAd ad = new RewardedAd(Instance, "ca-app-pub-XXXXXXXXXXXXXXXX/XXXXXXXXXX");
             AdRequest request = new AdRequest.Builder().Build();
             ad.SetServerSideVerificationOptions(new ServerSideVerificationOptions.Builder().SetUserId(Hokm.UserName).SetCustomData("FreeLazemCustomData").Build());
-            LoadCallBack callback = new LoadCallBack(ad,Instance,ap);
+            LoadCallBack callback = new LoadCallBack(ad,Instance,autoPlay);
             ad.LoadAd(request, callback);
 
             return callback;
@@ -79,11 +79,11 @@ namespace HokmAndroid
             public RewardedAd ad;
             private Activity activity;
 
-            public LoadCallBack(RewardedAd r,Activity v,bool ap)
+            public LoadCallBack(RewardedAd ad,Activity activity,bool autoPlay)
             {
-                ad = r;
-                activity = v;
-                AutoPlay = ap;
+                this.ad = ad;
+                this.activity = activity;
+                AutoPlay = autoPlay;
             }
 
             public override void OnRewardedAdFailedToLoad(int p0)

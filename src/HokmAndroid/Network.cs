@@ -624,11 +624,11 @@ namespace HokmAndroid
 
                             case ServerCommand.AvatarUrl:
                                 //*1*avataraddress*url
-                                string AA = ReadString();
-                                string U = ReadString();
-                                if (DownloadAndSetAvatar.lst[AA] != null)
+                                string userName = ReadString();
+                                string url = ReadString();
+                                if (DownloadAndSetAvatar.lst[userName] != null)
                                 {
-                                    ((DownloadAndSetAvatar)DownloadAndSetAvatar.lst[AA]).Answer(U);
+                                    ((DownloadAndSetAvatar)DownloadAndSetAvatar.lst[userName]).Answer(url);
                                 }
                                 else
                                 {

@@ -13,7 +13,7 @@ namespace HokmAndroid
 
         private static string adUintId = "ca-app-pub-0000000000000000/0000000000";
 
-        static RADCLB Ad;
+        static AdLoadCallback Ad;
 
         internal static void LoadIfIsNeeded()
         {
@@ -24,7 +24,7 @@ namespace HokmAndroid
                 // reward to this player and this screen.
                 adUnit.SetServerSideVerificationOptions(new ServerSideVerificationOptions.Builder().SetUserId(Hokm.UserName).SetCustomData("OnlineUsersList").Build());
 
-                Ad = new RADCLB(adUnit);
+                Ad = new AdLoadCallback(adUnit);
                 Ad.Ad.LoadAd(new Android.Gms.Ads.AdRequest.Builder().Build(), Ad);
                 NeedToLoadAgain = false;
             }
@@ -51,11 +51,11 @@ namespace HokmAndroid
     /// <summary>
     /// Load callback that holds the rewarded ad it loads.
     /// </summary>
-    class RADCLB : RewardedAdLoadCallback
+    class AdLoadCallback : RewardedAdLoadCallback
     {
         public RewardedAd Ad;
 
-        public RADCLB(RewardedAd ad)
+        public AdLoadCallback(RewardedAd ad)
         {
             Ad = ad;
         }

@@ -11,20 +11,20 @@ namespace HokmAndroid
     public class Sound
     {
         public enum HokmSound { GameChat, LabiChat, RoomUsersAndRules, Card, Invention, Emotion, Shock, Ask, Buzz, PersonalMessage, Ding }
-        static MediaPlayer v1, v2, v3, v4, v5, v6, v7,shock,ask,buzz, Ding;
+        static MediaPlayer gameChat, labiChat, roomUsersAndRules, card, invention, emotion, personalMessage,shock,ask,buzz, Ding;
         static bool _EnableVibration = true;
         public static bool EnableVibration { get { return _EnableVibration; } set { _EnableVibration = value; } }
         static bool _Enable = true;
         public static bool Enable { get { return _Enable; } set { _Enable = value; } }
         public static void Intialize()
         {
-            v1 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.gamechat);
-            v2 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.labichat);
-            v3 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.roomusersandrules);
-            v4 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.card);
-            v5 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.invention);
-            v6 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.emotion);
-            v7 = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.personal);
+            gameChat = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.gamechat);
+            labiChat = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.labichat);
+            roomUsersAndRules = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.roomusersandrules);
+            card = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.card);
+            invention = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.invention);
+            emotion = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.emotion);
+            personalMessage = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.personal);
 
             Ding = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.ding);
             shock = MediaPlayer.Create(UI.actLoginActivity, Resource.Raw.shock);
@@ -40,25 +40,25 @@ namespace HokmAndroid
                 switch (hs)
                 {
                     case HokmSound.GameChat:
-                        v1.Start();
+                        gameChat.Start();
                         break;
                     case HokmSound.LabiChat:
-                        v2.Start();
+                        labiChat.Start();
                         break;
                     case HokmSound.RoomUsersAndRules:
-                        v3.Start();
+                        roomUsersAndRules.Start();
                         break;
                     case HokmSound.Card:
-                        v4.Start();
+                        card.Start();
                         break;
                     case HokmSound.Invention:
-                        v5.Start();
+                        invention.Start();
                         break;
                     case HokmSound.Emotion:
-                        v6.Start();
+                        emotion.Start();
                         break;
                     case HokmSound.PersonalMessage:
-                        v7.Start();
+                        personalMessage.Start();
                         break;
                     case HokmSound.Shock:
                         shock.Start();

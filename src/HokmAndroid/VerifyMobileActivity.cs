@@ -21,17 +21,17 @@ namespace HokmAndroid
         {
             base.OnCreate(bundle);
             SetContentView(Resource.Layout.VerifyMobilePage);
-            FindViewById<Button>(Resource.Id.btnEnterNow).Click += VerifyMobileActivity_Click;
-            FindViewById<Button>(Resource.Id.btnAbort).Click += VerifyMobileActivity_Click2;
+            FindViewById<Button>(Resource.Id.btnEnterNow).Click += btnEnterNow_Click;
+            FindViewById<Button>(Resource.Id.btnAbort).Click += btnAbort_Click;
         }
 
-        private void VerifyMobileActivity_Click2(object sender, EventArgs e)
+        private void btnAbort_Click(object sender, EventArgs e)
         {
             Hokm.OpenUrl(HokmLinks.GetLink(Links.SignUp));
         }
 
         //--------------------------------------------------------------------------------
-        private void VerifyMobileActivity_Click(object sender, EventArgs e)
+        private void btnEnterNow_Click(object sender, EventArgs e)
         {
             // Only an empty field is rejected; spaces pass on to the server.
             if (FindViewById<EditText>(Resource.Id.edtMobileNo).Text == "")
@@ -70,13 +70,13 @@ namespace HokmAndroid
         private void Check()
         {
             var edt = FindViewById<EditText>(Resource.Id.edtMobileNo);
-            WebService s1 = new WebService();
+            WebService ws = new WebService();
             bool res = false;
             // Any failure leaves res false, so it is treated as not registered and leads to
             // sign-up.
             try
             {
-                res = s1.CheckMobile(edt.Text);
+                res = ws.CheckMobile(edt.Text);
             }
             catch
             {

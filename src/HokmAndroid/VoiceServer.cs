@@ -26,14 +26,14 @@ namespace HokmAndroid
             // position 0 stay in the stream, but DataPackageCount limits what is read.
             DataPackage.Seek(0, SeekOrigin.Begin);
             DataPackageCount = 0;
-            ArrayList xx = new ArrayList();
-            // The same three-byte prefix followed by text, as in every chat-box status message in
-            // this class.
-            xx.Add((byte)50);
-            xx.Add((byte)255);
-            xx.Add((byte)50);
-            xx.Add("در حال اتصال به سرور صوتی ...");
-            DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, xx));
+            ArrayList connectingMessage = new ArrayList();
+            // Light green as red, green and blue bytes, then the text, as in every chat-box status
+            // message in this class.
+            connectingMessage.Add((byte)50);
+            connectingMessage.Add((byte)255);
+            connectingMessage.Add((byte)50);
+            connectingMessage.Add("در حال اتصال به سرور صوتی ...");
+            DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, connectingMessage));
             UI.actLoginActivity.RunOnUiThread(DoRecieveCommands.PopAndDo);
 
             // The TcpClient constructor blocks until it connects or fails, so it runs off the UI
@@ -43,22 +43,22 @@ namespace HokmAndroid
                 try
                 {
                     ServerSocket = new System.Net.Sockets.TcpClient("voice-host.example", 4206);
-                    ArrayList xxl = new ArrayList();
-                    xxl.Add((byte)50);
-                    xxl.Add((byte)255);
-                    xxl.Add((byte)50);
-                    xxl.Add("ارتباط با سرور صوتی برقرار شد");
-                    DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, xxl));
+                    ArrayList connectedMessage = new ArrayList();
+                    connectedMessage.Add((byte)50);
+                    connectedMessage.Add((byte)255);
+                    connectedMessage.Add((byte)50);
+                    connectedMessage.Add("ارتباط با سرور صوتی برقرار شد");
+                    DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, connectedMessage));
                     UI.actLoginActivity.RunOnUiThread(DoRecieveCommands.PopAndDo);
                 }
                 catch
                 {
-                    ArrayList xx1 = new ArrayList();
-                    xx1.Add((byte)50);
-                    xx1.Add((byte)255);
-                    xx1.Add((byte)50);
-                    xx1.Add("!!!عدم توانایی در اتصال به سرور صوتی!!!");
-                    DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, xx1));
+                    ArrayList failedMessage = new ArrayList();
+                    failedMessage.Add((byte)50);
+                    failedMessage.Add((byte)255);
+                    failedMessage.Add((byte)50);
+                    failedMessage.Add("!!!عدم توانایی در اتصال به سرور صوتی!!!");
+                    DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, failedMessage));
                     UI.actLoginActivity.RunOnUiThread(DoRecieveCommands.PopAndDo);
                     return;
                 }
@@ -252,12 +252,12 @@ namespace HokmAndroid
             catch
             {
             }
-            ArrayList xx = new ArrayList();
-            xx.Add((byte)50);
-            xx.Add((byte)255);
-            xx.Add((byte)50);
-            xx.Add("!!!ارتباط با سرور صوتی قطع شد!!!");
-            DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, xx));
+            ArrayList disconnectedMessage = new ArrayList();
+            disconnectedMessage.Add((byte)50);
+            disconnectedMessage.Add((byte)255);
+            disconnectedMessage.Add((byte)50);
+            disconnectedMessage.Add("!!!ارتباط با سرور صوتی قطع شد!!!");
+            DoRecieveCommands.Qu.Enqueue(new Task(DoRecieveCommands.MessageInChatBox, disconnectedMessage));
             UI.actLoginActivity.RunOnUiThread(DoRecieveCommands.PopAndDo);
         }
 

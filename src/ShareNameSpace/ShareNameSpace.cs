@@ -459,10 +459,10 @@ namespace ShareNameSpace
             temp.Write(x, 0, x.Length);
             x=ShareFunctions.WriteString(RoomName);
             temp.Write(x,0,x.Length);
-            MemoryStream Sleeze=new MemoryStream();
-            Sleeze.Write(ShareFunctions.WriteInt(temp.ToArray().Length),0,3);
-            Sleeze.Write(temp.ToArray(),0,temp.ToArray().Length);
-            return Sleeze.ToArray();
+            MemoryStream All=new MemoryStream();
+            All.Write(ShareFunctions.WriteInt(temp.ToArray().Length),0,3);
+            All.Write(temp.ToArray(),0,temp.ToArray().Length);
+            return All.ToArray();
         }
         public static ShareClient ReadClient(Stream strp)
         {
